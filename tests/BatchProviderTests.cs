@@ -24,8 +24,8 @@ public class BatchProviderTests
         {
             Assert.Equal("echo hi", reader.ReadToEnd());
         }
-        DeploymentException missing = Assert.Throws<DeploymentException>(() => Create(path + "x", false).GetAttributes(null));
-        Assert.Equal("File <" + path + "x> does not exist", missing.Message);
+        Assert.Equal("File <" + path + "x> does not exist",
+                     Assert.Throws<DeploymentException>(() => Create(path + "x", false).GetAttributes(null)).Message);
         Assert.Throws<DeploymentException>(() => Create(path, true).GetAttributes(null));
     }
 
