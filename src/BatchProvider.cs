@@ -100,7 +100,7 @@ namespace MSDeployCustomProviders
                 ProcessStartInfo info = new ProcessStartInfo(source.ProviderContext.Path);
                 info.CreateNoWindow = true;
 
-                Process p = new Process();
+                using Process p = new Process();
                 p.StartInfo = info;
 
                 p.Start ();
