@@ -1,6 +1,6 @@
 using System.Diagnostics;
-using System.IO ;
-using Microsoft.Web.Deployment ;
+using System.IO;
+using Microsoft.Web.Deployment;
 
 namespace MSDeployCustomProviders
 {
@@ -103,7 +103,7 @@ namespace MSDeployCustomProviders
                 using Process p = new Process();
                 p.StartInfo = info;
 
-                p.Start ();
+                p.Start();
                 // Blocks until the batch file exits, so the deployment step does not finish before
                 // the script does.
                 p.WaitForExit();
